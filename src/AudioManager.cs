@@ -5,7 +5,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Plays one-shot UI and game clips.
 /// </summary>
-public class UIAudioManager : MonoBehaviour {
+public class AudioManager : MonoBehaviour {
 
     AudioSource source;
     public AudioClip ButtonTap, On, Off, ExitSoundEffect, LevelSelectSoundEffect;
@@ -64,6 +64,15 @@ public class UIAudioManager : MonoBehaviour {
         if (Mainmenu.soundStatus)
         {
             source.PlayOneShot(LevelSelectSoundEffect);
+        }
+    }
+
+
+    public void LevelCompleteSound()
+    {
+        if (Mainmenu.soundStatus)
+        {
+            source.PlayOneShot(LevelComplete);
         }
     }
 }
