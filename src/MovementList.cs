@@ -63,7 +63,7 @@ public class MovementList : MonoBehaviour {
         }
 
 
-        else
+        else if (agent.speed == 0)
         {
             agent.speed = 3.5f;
         }

@@ -82,7 +82,7 @@ public class Tutorial : MonoBehaviour {
         {
             TutorialStep2();
         }
-        else if (tutorialStepNo == 3 && isAimingDone)
+        else if (tutorialStepNo == 3 && isExecuted)
         {
             Invoke("TutorialStep4", 1);
         }

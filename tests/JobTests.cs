@@ -16,6 +16,7 @@ public class JobTests
     {
         Engine.Prefs.Clear();
         Mainmenu.soundStatus = Mainmenu.musicStatus = true;
+        MobileController.isShooting = false;
         Game.Start();
         Engine.Said.Clear();
     }
@@ -180,6 +181,9 @@ public class JobTests
         Assert.Equal("Untagged", Find("Cover1").tag);
         Assert.True(Shown("ControlCanvas"));
         Assert.Equal("Pistol", Find("Player").GetComponent<CharacterMotor>().Gun.name);
+        // In cover, not aiming and shooting: the move to the next cover keeps the slow speed.
+        Play("set MovementList.isAiming false", "set MobileController.isShooting true", "tap Cover2", "tap Cover2", "wait 0.5");
+        Assert.Equal(1.5f, Find("Player").GetComponent<NavMeshAgent>().speed);
     }
 
     [Theory]
@@ -223,8 +227,7 @@ public class JobTests
         Assert.Equal(1, Tutorial.tutorialStepNo);
         Play("call Tutorial.ProceedTutorial", "set Tutorial.isShootButtonPressed true", "wait 2");
         Assert.Equal(3, Tutorial.tutorialStepNo);
-        // The aim control sets its flag while the player aims, so it is set again before Proceed.
-        Play("set Tutorial.isAimingDone true", "set Tutorial.isAimingDone true", "call Tutorial.ProceedTutorial", "wait 1");
+        Play("set Tutorial.isAimingDone true", "call Tutorial.ProceedTutorial", "wait 1");
         Assert.Equal(4, Tutorial.tutorialStepNo);
         Play("tap Cover1", "tap Cover1", "wait 4");
         Assert.Equal(6, Tutorial.tutorialStepNo);
