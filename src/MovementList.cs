@@ -75,7 +75,7 @@ public class MovementList : MonoBehaviour {
         }
         DoubleClick();
         // Acts only when a second tap arrives within the window measured in DoubleClick.
-        if (isFirstTapped && canDoubleJump)
+        if (isFirstTapped && isSecondTapped)
         {
             RaycastHit hit;
             if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, 100, hitLayers.value))
@@ -101,7 +101,7 @@ public class MovementList : MonoBehaviour {
             }
             // The tap state is cleared whether or not the ray hit, so each double tap is handled
             // once.
-            canDoubleJump = false;
+            isSecondTapped = false;
             isFirstTapped = false;
             currentTapTime = 0;
         }
@@ -125,7 +125,7 @@ public class MovementList : MonoBehaviour {
 
 
     private bool isFirstTapped = false;
-    private bool canDoubleJump = false;
+    private bool isSecondTapped = false;
     private float setTime;
     private float currentTapTime;
     private void DoubleClick()
@@ -140,7 +140,7 @@ public class MovementList : MonoBehaviour {
             }
             else
             {
-                canDoubleJump = false;
+                isSecondTapped = false;
                 isFirstTapped = false;
                 currentTapTime = 0;
             }
@@ -155,7 +155,7 @@ public class MovementList : MonoBehaviour {
             }
             else if (isFirstTapped && currentTapTime < setTime)
             {
-                canDoubleJump = true;
+                isSecondTapped = true;
             }
         }
 
@@ -224,7 +224,7 @@ public class MovementList : MonoBehaviour {
                     playerMotorComponent.Gun = gunPistol;
                 }
             }
-            canDoubleJump = false;
+            isSecondTapped = false;
             isFirstTapped = false;
             currentTapTime = 0;
             inCover = true;
