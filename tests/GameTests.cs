@@ -9,10 +9,10 @@ using Xunit;
 // The scripts keep their state in statics, so the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>One test a job of ../shared/jobs.md, through the example's scenes and commands.</summary>
-public class JobTests
+/// <summary>Plays the game through the example's scenes and commands.</summary>
+public class GameTests
 {
-    public JobTests()
+    public GameTests()
     {
         Engine.Prefs.Clear();
         Mainmenu.soundStatus = Mainmenu.musicStatus = true;
